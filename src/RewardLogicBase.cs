@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for reward actions; Launch does nothing unless a subclass overrides it.
+/// </summary>
+public class RewardLogicBase : MonoBehaviour {
+
+	public virtual void Launch()
+	{
+		//do nothing
+	}
+}
