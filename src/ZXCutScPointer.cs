@@ -109,7 +109,7 @@ public class ZXCutScPointer : MonoBehaviour {
                 CutScene.main.targetUIButtonObj = target.gameObject;
                 CutScene.main.ChangeRayCastMode(CutScene.main.targetUIButtonObj);
             }
-        } else if (target == null) {
+        } else if (!ReferenceEquals(target, null)) {
             GameObject targetGo = GameObject.Find(target.gameObject.name);
             if (targetGo) {
                 target = targetGo.transform;

@@ -1,0 +1,7 @@
+/// <summary>
+/// What destroyed a field object, for its score.
+/// </summary>
+public enum DestroyByWho {
+    None,
+    BombExplotion
+}
