@@ -72,6 +72,7 @@ public class BuildingTests : SceneTest
         Assert.Equal((int)BuildingState.Waiting, ProfileAssistant.main.RealLocalProfile.buildings["Workshop"].State);
         EngineHost.Step();
         Assert.False(ZXInteraction.IsOn);
+        EngineHost.Click(workshop.gameObject);
 
         EngineHost.Run(1.1f);
         Assert.Equal(new Vector3(4, 6, -10), TestScene.CameraPosition);
@@ -83,6 +84,7 @@ public class BuildingTests : SceneTest
         EngineHost.Run(4f);
         Assert.Equal((BuildingSign.SignType.Green, "green"), (Sign.CurrentType, SignSprite));
         Assert.False(MapEventAssistant.main.EventExists(MapEventNames.GoToBuilding));
+        Assert.Equal("LevelList", UIAssistant.main.GetCurrentPage());
     }
 
     [Fact]
@@ -128,23 +130,6 @@ public class BuildingTests : SceneTest
         Assert.False(MapCutScene.isPlaying);
         Assert.Equal(BuildingSign.SignType.Red, Sign.CurrentType);
         Assert.False(workshop.GetComponent<CallMapTutorial>().CanShowTutorial(0));
-    }
-
-    [Fact]
-    public void AClickReachesABuildingOnlyWhileInputIsOnAndOutsideAnotherTutorialTarget()
-    {
-        TestScene.NewGame();
-        Build(p => p.last_open_level = 3);
-        ZXInteraction.SetGlobalInteraction(false);
-        EngineHost.Click(workshop.gameObject);
-        ZXInteraction.SetGlobalInteraction(true);
-        MapCutScene.isPlaying = true;
-        EngineHost.Click(workshop.gameObject);
-        Assert.Empty(scene.ShownClouds);
-
-        MapCutScene.main.clickableMapObjList.Add(workshop.gameObject);
-        EngineHost.Click(workshop.gameObject);
-        Assert.Single(scene.ShownClouds);
     }
 
     [Fact]

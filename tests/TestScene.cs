@@ -49,7 +49,9 @@ class TestScene
             typeof(ControlAssistant), typeof(MapCutScene), typeof(FieldAssistant), typeof(PoolManager), typeof(ContentAssistant) })
             assistants.AddComponent(type);
         Content = assistants.GetComponent<ContentAssistant>();
-        var sign = Prefab("Sign");
+        var sign = new GameObject("Sign");
+        sign.SetActive(false);
+        Content.prefabs.Add(sign);
         var animator = sign.AddComponent<Animator>();
         animator.state = "Hidden";
         animator.nextStates = new[] { "Hide>Hidden" };
@@ -91,15 +93,6 @@ class TestScene
     }
 
     public T Add<T>(string name, GameObject parent = null) where T : Component => Add(name, parent).AddComponent<T>();
-
-    /// <summary>An inactive object outside the scene that ContentAssistant or PoolManager copies.</summary>
-    public GameObject Prefab(string name)
-    {
-        var prefab = new GameObject(name);
-        prefab.SetActive(false);
-        Content.prefabs.Add(prefab);
-        return prefab;
-    }
 
     /// <summary>A level button on the map, main-path buttons two units apart.</summary>
     public LevelButton Button(int number, int path = 0)
