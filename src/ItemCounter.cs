@@ -3,7 +3,7 @@ using UnityEngine;
 using TMPro;
 
 /// <summary>
-/// A label that shows the count of its item in the profile the map shows.
+/// A label that shows the count of its item in the real profile.
 /// </summary>
 public class ItemCounter : MonoBehaviour
 {
@@ -28,7 +28,7 @@ public class ItemCounter : MonoBehaviour
 
 	public void Refresh()
 	{
-		GetComponent<TextMeshProUGUI>().text = ProfileAssistant.main.local_profile[ItemID].ToString();
+		GetComponent<TextMeshProUGUI>().text = ProfileAssistant.main.RealLocalProfile[ItemID].ToString();
 	}
 
 	public static void RefreshAll()
