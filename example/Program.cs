@@ -44,6 +44,7 @@ static class Program
         template.AddComponent<DialogCloud>();
         Child(template, "Text").AddComponent<TextMeshProUGUI>();
         Child(ui, "LevelList").AddComponent<CPanel>();
+        Child(ui, "LevelListUIVouchers").AddComponent<CPanel>().gameObject.SetActive(false);
         var buyPage = Child(ui, "BuyBuilding");
         buyPage.AddComponent<CPanel>();
         var purchaser = Child(buyPage, "BuyBuildings");

@@ -122,6 +122,9 @@ public abstract class Building : MonoBehaviour
 			building.CheckState(currentLevel, lastOpenedLevel);
 	}
 
+	/// <summary>
+	/// The building takes clicks in every state unless a subclass says otherwise.
+	/// </summary>
 	protected virtual void EnableColliders(int state)
 	{
 		EnableColliders(true);
@@ -150,6 +153,9 @@ public abstract class Building : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The Unavailable text while inactive, else the one-level text with the current and the activation level.
+	/// </summary>
 	public virtual DialogCloudInfo GetMessageForCloud()
 	{
 		var message = State == (int)BuildingState.Inactive ? CloudMessage_Unavailable.GetText() : CloudMessage_OneLevel.GetText();
