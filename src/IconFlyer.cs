@@ -14,7 +14,7 @@ public class IconFlyer : MonoBehaviour
 	public float HangTime = 0.5f;
 	public float FlyTime = 1f;
 
-	private IconFlyerData mData;
+	private Vector3 mHangPosition;
 	private FlyerTarget mTarget;
 	private Vector3 mDestination;
 	private float mTime;
@@ -31,7 +31,7 @@ public class IconFlyer : MonoBehaviour
 
 	public void Launch(IconFlyerData data, FlyerTarget target)
 	{
-		mData = data;
+		mHangPosition = data.startPos;
 		mTarget = target;
 		var counter = ItemCounter.all.Find(c => c.ItemID == data.key);
 		mDestination = counter ? counter.transform.position : data.startPos;
@@ -45,10 +45,10 @@ public class IconFlyer : MonoBehaviour
 		{
 			if (mTarget)
 				transform.position = LevelMap.main.mapCamera.WorldToScreenPoint(mTarget.transform.position);
-			mData.startPos = transform.position;
+			mHangPosition = transform.position;
 			return;
 		}
-		transform.position = Vector3.Lerp(mData.startPos, mDestination, (mTime - HangTime) / FlyTime);
+		transform.position = Vector3.Lerp(mHangPosition, mDestination, (mTime - HangTime) / FlyTime);
 		if (mTime >= HangTime + FlyTime)
 		{
 			ItemCounter.RefreshAll();
