@@ -99,7 +99,7 @@ public class DialogCloudAssistant : MonoBehaviour
 
     public void HideAllClouds()
     {
-        var clouds = DialogContainer.GetComponentsInChildren<DialogCloud>();
+        var clouds = DialogContainer.GetComponentsInChildren<DialogCloud>(true);
         foreach (var cloud in clouds)
             cloud.Hide();
     }

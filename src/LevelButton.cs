@@ -26,6 +26,15 @@ public class LevelButton : MonoBehaviour
 	}
 
 	/// <summary>
+	/// During a map tutorial, a click on a button in the clickable list reports the click; otherwise it does nothing.
+	/// </summary>
+	void OnPointerClick()
+	{
+		if (ZXInteraction.IsOn && MapCutScene.isPlaying && MapCutScene.main.clickableMapObjList.Contains(gameObject))
+			MapCutScene.main.ElementClicked();
+	}
+
+	/// <summary>
 	/// Marks the button of the current level.
 	/// </summary>
 	public static void ShowNextLevel()

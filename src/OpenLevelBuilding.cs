@@ -301,7 +301,7 @@ public class OpenLevelBuilding: Building
 		ItemCounter.RefreshAll ();
 
 		// переводим в активное состояние
-		ProfileAssistant.main.local_profile.buildings[gameObject.name].State = (int)BuildingState.Active;
+		ProfileAssistant.main.RealLocalProfile.buildings[gameObject.name].State = (int)BuildingState.Active;
 		ProfileAssistant.main.SaveUserInventory();
 
 		StopChangingSign();

@@ -32,7 +32,7 @@ public class UIAssistant : MonoBehaviour
 	public PagesEnum CurrentPageId
 	{
 		get { return (PagesEnum)Enum.Parse(typeof(PagesEnum), mCurrentPage); }
-		set { mCurrentPage = value.ToString(); }
+		set { ShowPage(value.ToString()); }
 	}
 
 	void Awake()

@@ -13,6 +13,7 @@ public class BuildingTests : SceneTest
         scene = new TestScene();
         for (int i = 1; i <= 8; i++) scene.Button(i);
         workshop = scene.Building<OpenLevelBuilding>("Workshop", new Vector3(4, 6, 0));
+        scene.Building<OpenLevelBuilding>("Forge", Vector3.zero);
         workshop.LevelToVisible.Number = 3;
         workshop.LevelToActivate.Number = 5;
         workshop.OpenLevelsTo = 7;
@@ -108,11 +109,13 @@ public class BuildingTests : SceneTest
 
         EngineHost.Run(6f);
         Assert.True(LevelMap.main.levelButtons[6].IsOpen && LevelMap.main.levelButtons[5].IsCurrent);
-        Assert.Equal(0, IconFlyer.FlyerCount);
+        Assert.Equal((0, "LevelList"), (IconFlyer.FlyerCount, UIAssistant.main.GetComponentsInChildren<CPanel>().Single().name));
         Assert.Equal((int)BuildingState.Active, workshop.State);
         Assert.Equal(1, AchievAssistant.main.Progress.Values.Single());
         EngineHost.Click(workshop.gameObject);
         Assert.Equal(1, activeClicks);
+        LevelMap.main.mapBuildings[1].Purchase();
+        Assert.Equal(3, UserProfileUtils.ReadLocalProfileFromDevice().buildings["Forge"].State);
     }
 
     [Fact]

@@ -19,18 +19,19 @@ public class DialogTests : SceneTest
         scene.Clouds.OnFinishEvent += () => finished++;
         var first = scene.Clouds.ShowDialog(DialogCloudDirection.Down, Pages("one", "two"));
         var second = scene.Clouds.ShowDialog(DialogCloudDirection.Up, Pages("three"));
+        scene.Clouds.ShowDialog(DialogCloudDirection.Up, Pages("four"));
         Assert.Equal(("Cloud_Down(Clone)", "Open"), (first.name, first.ShowWindowAnimationName));
-        Assert.Equal((2, "one", false), (scene.Clouds.GetDialogCount(), scene.CloudText, second.gameObject.activeSelf));
+        Assert.Equal((3, "one", false), (scene.Clouds.GetDialogCount(), scene.CloudText, second.gameObject.activeSelf));
 
         EngineHost.Click(first.gameObject);
         Assert.Equal("two", scene.CloudText);
         EngineHost.Click(first.gameObject);
         EngineHost.Step();
-        Assert.Equal((1, 1, "three"), (finished, scene.Clouds.GetDialogCount(), scene.CloudText));
+        Assert.Equal((1, 2, "three"), (finished, scene.Clouds.GetDialogCount(), scene.CloudText));
 
         scene.Clouds.HideAllClouds();
         EngineHost.Step();
-        Assert.Equal((2, 0), (finished, scene.Clouds.GetDialogCount()));
+        Assert.Equal((3, 0), (finished, scene.Clouds.GetDialogCount()));
         Assert.Null(scene.Clouds.ShowDialog(DialogCloudDirection.Left, Pages("four")));
         Assert.True(TestScene.Logged("Dialog Left"));
     }

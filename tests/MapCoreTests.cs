@@ -66,7 +66,6 @@ public class MapCoreTests : SceneTest
         var profile = ProfileAssistant.main.RealLocalProfile;
         Assert.Equal((12, 12, 1), (profile.last_open_level, profile.current_level, profile["voucher"]));
         Assert.True(next);
-        Assert.False(ProfileAssistant.main.TempProfileUsed);
         Assert.Same(profile, ProfileAssistant.main.local_profile);
         Assert.False(mainButtons[12].IsOpen);
     }

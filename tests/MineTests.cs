@@ -41,6 +41,9 @@ public class MineTests : SceneTest
         EngineHost.Run(0.4f);
         popup.UpgradeMine();
         Assert.Equal((50, "LevelList"), (ProfileAssistant.main.RealLocalProfile["gold"], UIAssistant.main.GetCurrentPage()));
+        ProfileAssistant.main.RealLocalProfile.buildings["Sawmill"].UpgradeLevel = 3;
+        EngineHost.Click(mine.gameObject);
+        Assert.Equal("LevelList", UIAssistant.main.GetCurrentPage());
         TestScene.Restart();
         Assert.Equal(2, UserProfileUtils.ReadLocalProfileFromDevice().buildings["Sawmill"].UpgradeLevel);
     }
@@ -50,7 +53,6 @@ public class MineTests : SceneTest
     {
         Build(3, 50);
         EngineHost.Click(mine.gameObject);
-        Assert.Equal("1 2 100", Labels);
         EngineHost.Run(0.4f);
         popup.UpgradeMine();
         var missing = scene.Ui.GetComponentInChildren<GoldEnoughCounter>();

@@ -39,7 +39,7 @@ public class TutorialTests : SceneTest
         uiButton.onClick.AddListener(() => uiClicks++);
         var scenario = new MapScenario();
         Action<MapScenarioActionMap>(scenario, altar.gameObject);
-        Action<MapScenarioActionMap>(scenario, scene.Add("LevelButton(Clone)", group.gameObject));
+        var button = Action<MapScenarioActionMap>(scenario, scene.Add<LevelButton>("LevelButton(Clone)", group.gameObject).gameObject).targetObj;
         scene.Start();
         var finished = false;
         MapCutScene.main.OnFinishScenarioEvent += () => finished = !MapCutScene.isPlaying;
@@ -56,8 +56,10 @@ public class TutorialTests : SceneTest
         Assert.DoesNotContain(altar.gameObject, MapCutScene.main.clickableMapObjList);
         EngineHost.Run(1.1f);
         Assert.Equal((new Vector3(-8, 0, -10), 4f), (TestScene.CameraPosition, LevelMap.main.mapCamera.orthographicSize));
+        EngineHost.Click(scene.Button(1).gameObject);
+        EngineHost.Step();
         Assert.True(MapCutScene.isPlaying);
-        MapCutScene.main.ElementClicked();
+        EngineHost.Click(button);
         EngineHost.Step();
         Assert.True(finished);
         EngineHost.Click(uiButton.gameObject);
