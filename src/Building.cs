@@ -178,17 +178,8 @@ public abstract class Building : MonoBehaviour
 
 	void OnPointerClick()
 	{
-		if (!mCollidersEnabled || !ZXInteraction.IsOn)
-			return;
-		if (MapCutScene.isPlaying)
-		{
-			if (!MapCutScene.main.clickableMapObjList.Contains(gameObject))
-				return;
-			OnClick();
-			MapCutScene.main.ElementClicked();
-			return;
-		}
-		OnClick();
+		if (mCollidersEnabled)
+			MapCutScene.MapObjectClicked(gameObject, OnClick);
 	}
 
 	public void SetAnimationTrigger(BuildingStateNames trigger)

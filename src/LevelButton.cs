@@ -30,8 +30,7 @@ public class LevelButton : MonoBehaviour
 	/// </summary>
 	void OnPointerClick()
 	{
-		if (ZXInteraction.IsOn && MapCutScene.isPlaying && MapCutScene.main.clickableMapObjList.Contains(gameObject))
-			MapCutScene.main.ElementClicked();
+		MapCutScene.MapObjectClicked(gameObject, null);
 	}
 
 	/// <summary>

@@ -39,6 +39,23 @@ public class MapCutScene : MonoBehaviour {
         mElementClicked = true;
     }
 
+    /// <summary>
+    /// A player's click on a map object: ignored while input is off and, during a tutorial, for an object
+    /// outside the clickable list; else onClick, when given, runs and a playing tutorial hears of the click.
+    /// </summary>
+    public static void MapObjectClicked(GameObject obj, Action onClick) {
+        if (!ZXInteraction.IsOn || (isPlaying && !main.clickableMapObjList.Contains(obj))) {
+            return;
+        }
+        bool tutorialStep = isPlaying;
+        if (onClick != null) {
+            onClick();
+        }
+        if (tutorialStep) {
+            main.ElementClicked();
+        }
+    }
+
     public void PlayScenario(MapScenario scenario) {
         StartCoroutine(PlayScenarioRoutine(scenario));
     }
