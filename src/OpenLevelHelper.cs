@@ -31,10 +31,11 @@ public class OpenLevelHelper : MonoBehaviour
         var levelTo = openLevelsTo;
         var levels = levelTo - levelFrom;
 
-        // Returns when the target does not lie beyond the last open level, e.g. last 12 and target
-        // 12 gives 0.
+        // Saves and returns when the target does not lie beyond the last open level, e.g. last 12
+        // and target 12 gives 0.
         if (levels <= 0)
         {
+            UserProfileUtils.WriteLocalProfileOnDevice();
             return;
         }
 

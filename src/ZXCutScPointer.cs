@@ -22,6 +22,8 @@ public class ZXCutScPointer : MonoBehaviour {
     public Side PointerDirectionLandscape;
     public CutScPointerTargetType TargetType;
     public Dictionary<Side, Vector3> rotationValues = new Dictionary<Side, Vector3>();
+    // The target's name while it lives, for looking it up again once it is destroyed.
+    string targetName;
 
     void Start()
     {
@@ -46,6 +48,10 @@ public class ZXCutScPointer : MonoBehaviour {
 
     void Update()
     {
+        if (target != null) {
+            targetName = target.gameObject.name;
+        }
+
         if (target != null && target.gameObject.activeInHierarchy) {
             Vector3 targetPos;
 
@@ -96,8 +102,13 @@ public class ZXCutScPointer : MonoBehaviour {
             Vector3 currentAngle = GetAngle();
             transform.localRotation = Quaternion.Euler(currentAngle.x, currentAngle.y, currentAngle.z);
         } else if (target != null && !target.gameObject.activeInHierarchy) {
-            // An inactive target is looked up again by name.
-            target = GameObject.Find(target.gameObject.name).transform;
+            // An inactive target is looked up again by name; it is kept while no active object has
+            // that name.
+            GameObject targetGo = GameObject.Find(target.gameObject.name);
+            if (!targetGo) {
+                return;
+            }
+            target = targetGo.transform;
 
             // While the continue button is hidden, the pointed object has to be the clickable one,
             // so the raycast highlight moves from the previous UI button to the new target.
@@ -109,8 +120,8 @@ public class ZXCutScPointer : MonoBehaviour {
                 CutScene.main.targetUIButtonObj = target.gameObject;
                 CutScene.main.ChangeRayCastMode(CutScene.main.targetUIButtonObj);
             }
-        } else if (!ReferenceEquals(target, null)) {
-            GameObject targetGo = GameObject.Find(target.gameObject.name);
+        } else if (!ReferenceEquals(target, null) && targetName != null) {
+            GameObject targetGo = GameObject.Find(targetName);
             if (targetGo) {
                 target = targetGo.transform;
             }
@@ -124,7 +135,7 @@ public class ZXCutScPointer : MonoBehaviour {
     /// </summary>
     Vector3 DefineAngle()
     {
-        Vector2 targetPos = RectTransformUtility.WorldToScreenPoint(null, target.position);
+        Vector2 targetPos = RectTransformUtility.WorldToScreenPoint(TargetType == CutScPointerTargetType.Field ? LevelMap.main.fieldCamera : null, target.position);
 
 
         float targetHeightMin = Screen.height * 0.3333f;

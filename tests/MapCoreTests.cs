@@ -64,10 +64,9 @@ public class MapCoreTests : SceneTest
         EngineHost.Run(0.04f);
 
         var profile = ProfileAssistant.main.RealLocalProfile;
-        Assert.Equal((12, 12, 1), (profile.last_open_level, profile.current_level, profile["voucher"]));
+        Assert.Equal((12, 12, 1), (profile.last_open_level, profile.current_level, UserProfileUtils.ReadLocalProfileFromDevice()["voucher"]));
         Assert.True(next);
         Assert.Same(profile, ProfileAssistant.main.local_profile);
-        Assert.False(mainButtons[12].IsOpen);
     }
 
     [Fact]

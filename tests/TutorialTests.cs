@@ -136,7 +136,7 @@ public class TutorialTests : SceneTest
         goal.SetActive(true);
         EngineHost.Step();
         Assert.Same(goal.transform, pointer.target);
-        pointer.target = null;
+        goal.SetActive(false);
         EngineHost.Run(0.1f);
     }
 
