@@ -19,7 +19,7 @@ public class AirStation : OpenLevelBuilding
 			ItemCounter.RefreshAll();
 
 			//сохранили стейт в локальном и рил профиле
-			ProfileAssistant.main.RealLocalProfile.buildings[this.gameObject.name].State = 3;
+			ProfileAssistant.main.RealLocalProfile.buildings[this.gameObject.name].State = (int)BuildingState.Active;
 			// после покупки выставляет, что впервые путешествуешь, чтобы показать окно и запустить сценарий
 			ProfileAssistant.main.RealLocalProfile.FirstTraveling = true;
 
@@ -37,7 +37,7 @@ public class AirStation : OpenLevelBuilding
 			ActivateCounter();
 
 			var world = ProfileAssistant.main.RealLocalProfile.CurrentMap.ToString();
-			AchievAssistant.main.ChangeAchievState(achievGlobalTypes.WorldSecondary, achievTypes.SecBuildAllBuildings, string.Empty, world, (object)1);
+			AchievAssistant.main.ChangeAchievState(achievGlobalTypes.WorldSecondary, achievTypes.SecBuildAllBuildings, string.Empty, world, 1);
 		}
 	}
 
@@ -53,7 +53,7 @@ public class AirStation : OpenLevelBuilding
 
 		SetAnimationTrigger(BuildingStateNames.Show);
 		//выставляем стейт в здании, сразу после начала покупки
-		State = 3;
+		State = (int)BuildingState.Active;
 		//вылетаем ваучер и прикрепляем к нему ивент
 		ReceiveVauchers(true);
 
@@ -82,8 +82,8 @@ public class AirStation : OpenLevelBuilding
 	public override void OnClick()
 	{
 		UnityEngine.Debug.Log("AirStation OnClick");
-		// Once bought (state 3), a click opens map selection.
-		if (State == 3)
+		// Once bought (Active), a click opens map selection.
+		if (State == (int)BuildingState.Active)
 		{
 			//показываем выбор города
 			UIAssistant.main.ShowPage("SelectMap");

@@ -9,7 +9,7 @@ public enum BuildingResourceType
 
 /// <summary>
 /// A mine: Prices[level] in gold raises it from level to level + 1; its level is kept in the profile. A click
-/// on a bought mine (state 3) below its last level opens the upgrade popup.
+/// on a bought (Active) mine below its last level opens the upgrade popup.
 /// </summary>
 public class MineBuilding : Building
 {

@@ -100,7 +100,7 @@ public class UpgradeMinePopup : MonoBehaviour
 		if (!mBuilding || CPanel.uiAnimation > 0)
 			return;
 
-		if (mBuilding.State == 3)
+		if (mBuilding.State == (int)BuildingState.Active)
 		{
 			//может ли быть выполнена операция улучшения
 			if (mBuilding.CanUpgrade())
