@@ -35,8 +35,7 @@ public class MapScenarioActionUI : MapScenarioActionBase {
             // A Button on the target itself wins over one among its children. A Toggle is hooked
             // only when no Button is found. Whichever is hooked reports one click and then removes
             // its own listener.
-            UnityEngine.UI.Button butt = null;
-            butt = targetObj.GetComponent<UnityEngine.UI.Button>();
+            UnityEngine.UI.Button butt = targetObj.GetComponent<UnityEngine.UI.Button>();
             if (butt == null) {
                 butt = targetObj.GetComponentInChildren<UnityEngine.UI.Button>();
             }

@@ -38,8 +38,7 @@ public class MixEffectArmageddon : MixEffect {
                 DebugHelper.LogErrorFormat(DebugName.ChipDestroying, "У слота нет ни блока ни чипа. FieldObject {0}, slot {1}", fieldObject.gameObject.name, s.coord.ToString());
             }
         } else if (fieldObject is AChipBase) {
-            var slotlessChipBase = fieldObject as AChipBase;
-            DebugHelper.LogErrorFormat(DebugName.ChipDestroying, "Нет слота у объекта {0}, ID {1}", fieldObject.gameObject.name, slotlessChipBase.chip.mObjectCounter);
+            DebugHelper.LogErrorFormat(DebugName.ChipDestroying, "Нет слота у объекта {0}, ID {1}", fieldObject.gameObject.name, chipBase.chip.mObjectCounter);
         }
         return false;
     }

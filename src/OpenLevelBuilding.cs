@@ -24,8 +24,7 @@ public class OpenLevelBuilding: Building
     {
 		if (State == (int)BuildingState.Inactive)
         {
-			var d = new DialogCloudInfo() { Message = CloudMessage_Unavailable.GetText() };
-            return d;
+			return new DialogCloudInfo() { Message = CloudMessage_Unavailable.GetText() };
         }
 
 		// ищем конкретный уровень награды
@@ -52,8 +51,7 @@ public class OpenLevelBuilding: Building
 			if (!String.IsNullOrEmpty(mess))
 			{
                	var text = String.Format(mess, fromLevel, toLevel);
-               	var d = new DialogCloudInfo() { Message = text };
-               	return d;
+               	return new DialogCloudInfo() { Message = text };
 			}
         }
         else
@@ -66,8 +64,7 @@ public class OpenLevelBuilding: Building
             if (!String.IsNullOrEmpty(mess)){                    
                 var text = String.Format(mess, fromLevel, toLevel);
 
-				var d = new DialogCloudInfo() { Message = text };
-                return d;
+				return new DialogCloudInfo() { Message = text };
             }
         }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Berry.Utils;
 
 /// <summary>
@@ -27,7 +26,6 @@ public class ZXCutScPointer : MonoBehaviour {
 
     void Start()
     {
-        Image img = gameObject.GetComponentInChildren<Image>();
         // Euler angles for each side. A side missing here makes TryGetValue return a zero
         // rotation.
         rotationValues.Add(Side.Left, new Vector3(0, 0, 89));
@@ -160,14 +158,12 @@ public class ZXCutScPointer : MonoBehaviour {
     {
         bool isLandscape = Screen.width > Screen.height;
         if (!isLandscape && PointerDirectionPortrait != Side.Null) {
-            Side angle = PointerDirectionPortrait;
             Vector3 rotationValue;
-            rotationValues.TryGetValue(angle, out rotationValue);
+            rotationValues.TryGetValue(PointerDirectionPortrait, out rotationValue);
             return rotationValue;
         } else if (isLandscape && PointerDirectionLandscape != Side.Null) {
-            Side angle = PointerDirectionLandscape;
             Vector3 rotationValue;
-            rotationValues.TryGetValue(angle, out rotationValue);
+            rotationValues.TryGetValue(PointerDirectionLandscape, out rotationValue);
             return rotationValue;
         }
 

@@ -37,6 +37,5 @@ namespace UnityEngine.UI
         void OnPointerClick() { if (IsInteractable()) onValueChanged.Invoke(isOn = !isOn); }
     }
 
-    public class Image : MonoBehaviour { public Sprite sprite; }
     public class GraphicRaycaster : MonoBehaviour { }
 }
