@@ -143,8 +143,8 @@ public class DialogManager : MonoBehaviour
 
     IEnumerator<float> ShowBaloonRoutine( float delay = 0.0f )
     {
-        var textField = DialogInfoList[mCurrentDialogIndex];
-        var dialogAttr = DialogInfoList[mCurrentDialogIndex].GetAttributes();
+        var dialogInfo = DialogInfoList[mCurrentDialogIndex];
+        var dialogAttr = dialogInfo.GetAttributes();
         if (!dialogAttr)
         {
             Debug.LogError("Отсутствует анхор со скриптом DialogObjectAttributes");
@@ -155,7 +155,7 @@ public class DialogManager : MonoBehaviour
         
         DialogCloudInfo words = new DialogCloudInfo()
         {
-            Message = textField.Message.GetText(),
+            Message = dialogInfo.Message.GetText(),
             ImageSprite = null
         };
 

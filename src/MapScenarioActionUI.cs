@@ -45,7 +45,7 @@ public class MapScenarioActionUI : MapScenarioActionBase {
             } else {
                 UnityEngine.UI.Toggle tog = targetObj.GetComponentInChildren<UnityEngine.UI.Toggle>();
                 if (tog) {
-                    tog.onValueChanged.AddListener(TutElemFinOnValChang);
+                    tog.onValueChanged.AddListener(FinishItemShowOnValueChanged);
                     toggle = tog;
                 }
             }
@@ -56,9 +56,9 @@ public class MapScenarioActionUI : MapScenarioActionBase {
     /// <summary>
     /// Any value change counts as the click, whether the toggle turns on or off.
     /// </summary>
-    private void TutElemFinOnValChang(bool state) {
+    private void FinishItemShowOnValueChanged(bool state) {
         MapCutScene.main.ElementClicked();
-        toggle.onValueChanged.RemoveListener(TutElemFinOnValChang);
+        toggle.onValueChanged.RemoveListener(FinishItemShowOnValueChanged);
     }
 
     private void FinishItemShow() {

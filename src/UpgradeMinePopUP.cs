@@ -5,11 +5,11 @@ using TMPro;
 
 #region structs
 
+/// <summary>
+/// Price and production change for one upgrade step of a mine.
+/// </summary>
 public class UpgradeMineInfo
 {
-	/// <summary>
-	/// Price and production change for one upgrade step of a mine.
-	/// </summary>
 	public int Price;
 	public int ItemCountFrom;
 	public int ItemCountTo;

@@ -141,9 +141,9 @@ public class ZXCutScPointer : MonoBehaviour {
         float targetWidthMin = Screen.width * 0.3333f;
         float targetWidthMax = Screen.width * 0.6666f;
 
-        var temp = (targetPos.x > targetWidthMax ? Side.Right : targetPos.x > targetWidthMin ? Side.Null : Side.Left);
-        var angle = (targetPos.y > targetHeightMax ? temp == Side.Null ? Side.Top : temp == Side.Right ? Side.TopRight : Side.TopLeft : targetPos.y > targetHeightMin
-            ? temp == Side.Right ? Side.TopRight : Side.TopLeft : temp == Side.Right ? Side.BottomRight : Side.BottomLeft);
+        var horizontalSide = (targetPos.x > targetWidthMax ? Side.Right : targetPos.x > targetWidthMin ? Side.Null : Side.Left);
+        var angle = (targetPos.y > targetHeightMax ? horizontalSide == Side.Null ? Side.Top : horizontalSide == Side.Right ? Side.TopRight : Side.TopLeft : targetPos.y > targetHeightMin
+            ? horizontalSide == Side.Right ? Side.TopRight : Side.TopLeft : horizontalSide == Side.Right ? Side.BottomRight : Side.BottomLeft);
 
         Vector3 rotationValue;
         rotationValues.TryGetValue(angle, out rotationValue);
